@@ -25,6 +25,8 @@ namespace PinPics
 
         private DirectoryInfo _curDir;
 
+        private ObservableCollection<Photo> _photos;
+
         public ObservableCollection<Photo> Photos
         {
             get
