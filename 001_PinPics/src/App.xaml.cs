@@ -11,10 +11,9 @@ namespace PinPics
         [STAThread]
         static void Main()
         {
-            var app = new Application();
-            
             // The license notice is shown only until accepted once. Closing it without pressing
-            // the button ends the program before the main window is created.
+            // the button ends the program before the main window is created. The Application is
+            // created after the notice, so that closing the notice does not shut it down.
             if (!PinPics.Properties.Settings.Default.ViewedLicenses)
                 if (new LicenseWarningWindow().ShowDialog() == true)
                 {
@@ -24,6 +23,7 @@ namespace PinPics
                 else
                     return;
 
+            var app = new Application();
             var mainWindow = new MainWindow();
             app.Run(mainWindow);
         }
