@@ -1,7 +1,5 @@
 // Plain stand-in for the GMap.NET map control, which no registry here serves: only the members
 // that PinPics calls. It draws no map tiles and downloads nothing.
-using GMap.NET.MapProviders;
-
 namespace GMap.NET
 {
     public struct PointLatLng
