@@ -110,6 +110,11 @@ namespace PinPics
             // rebinds to the new collection after this notification.
             OnPropertyChanged("Photos");
 
+            // The new collection has its own default view, so the geo-only filter is set on it
+            // again while the box is checked.
+            if (ShowGeoOnly.IsChecked == true)
+                ShowGeoOnly_Checked(ShowGeoOnly, null);
+
             // Queued at Loaded priority so the fit-to-all-markers runs after the new markers have
             // been laid out.
             TryInvoke(() => { MainMap.ZoomAndCenterMarkers(null); });
@@ -304,7 +309,10 @@ namespace PinPics
             {
                 // Blocks the constructor until answered. Any status other than 200, or any
                 // exception, counts as offline.
-                return ((System.Net.HttpWebResponse)System.Net.WebRequest.Create(uri).GetResponse()).StatusCode == System.Net.HttpStatusCode.OK;               
+                using (var response = (System.Net.HttpWebResponse)System.Net.WebRequest.Create(uri).GetResponse())
+                {
+                    return response.StatusCode == System.Net.HttpStatusCode.OK;
+                }
             }
             catch
             {

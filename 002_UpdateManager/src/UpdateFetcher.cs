@@ -73,6 +73,8 @@ namespace UpdateManager
                         //silently ignore invalid updates as not to harass the user.
                     }
                 }
+                // Each download has its own client, released once it has finished or failed.
+                ((WebClient)sender).Dispose();
                 // Cleared even after a failure, so a later FetchUpdates call can try again.
                 Working = false;
             }

@@ -24,7 +24,9 @@ namespace UpdateManager
             Changes = "";
             DownloadUri = "";
             InitializeComponent();
-            this.DataContext = this;
+            // Bound once the window loads, after the fetcher has filled in the properties, which
+            // raise no change notification.
+            this.Loaded += (sender, e) => this.DataContext = this;
         }
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
