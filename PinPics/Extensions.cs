@@ -11,8 +11,7 @@ namespace PinPics
             // The visual must already be shown inside a window, otherwise there is no HwndSource
             // to read a handle from.
             var source = System.Windows.PresentationSource.FromVisual(visual) as System.Windows.Interop.HwndSource;
-            System.Windows.Forms.IWin32Window win = new OldWindow(source.Handle);
-            return win;
+            return new OldWindow(source.Handle);
         }
 
         private class OldWindow : System.Windows.Forms.IWin32Window

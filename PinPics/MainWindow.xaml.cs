@@ -161,9 +161,9 @@ namespace PinPics
                         GPSLatitudeLongitude GPSLon = image.Properties[ExifTag.GPSLongitude] as GPSLatitudeLongitude;
                         // The reference flips the sign. For example, 33.5 with South becomes -33.5
                         // and 70.25 with West becomes -70.25.
-                        double lat = (double)(GPSLat.ToFloat());
+                        double lat = GPSLat.ToFloat();
                         lat *= ((GPSLatitudeRef)latrefobj == GPSLatitudeRef.North ? 1 : -1);
-                        double lon = (double)(GPSLon.ToFloat());
+                        double lon = GPSLon.ToFloat();
                         lon *= ((GPSLongitudeRef)lonrefobj == GPSLongitudeRef.East ? 1 : -1);
 
                         PointLatLng pos = new PointLatLng(lat, lon);
@@ -171,10 +171,9 @@ namespace PinPics
                         GMapMarker placemarker = new GMapMarker(pos);
                         Markers.BasicMarker basicMarker = new Markers.BasicMarker(placemarker, this);
 
-                        string name = imagepath.ToString();
                         // Clicking a pin selects the photo with the same path, which in turn runs
                         // ListBox_SelectionChanged to highlight the pin.
-                        basicMarker.MouseLeftButtonUp += (object sender, MouseButtonEventArgs e) => { PhotoList.SelectedItem = Photos.Where(x => x.Filename == name).FirstOrDefault(); };
+                        basicMarker.MouseLeftButtonUp += (object sender, MouseButtonEventArgs e) => { PhotoList.SelectedItem = Photos.Where(x => x.Filename == imagepath).FirstOrDefault(); };
 
                         placemarker.Shape = basicMarker;
                         // Shifts the 30x40 icon left by half its width and up by its full height,
@@ -329,18 +328,16 @@ namespace PinPics
         //Filter out photos without geotags
         private void ShowGeoOnly_Checked(object sender, RoutedEventArgs e)
         {
-            ICollectionView playlistItemsView = CollectionViewSource.GetDefaultView(Photos);
             // Acts on the default view shared with the list box. The underlying collection is left
             // intact.
-            playlistItemsView.Filter = p => ((Photo)p).HasGeoData;
+            CollectionViewSource.GetDefaultView(Photos).Filter = p => ((Photo)p).HasGeoData;
         }
 
         //Undo filter
         private void ShowGeoOnly_Unchecked(object sender, RoutedEventArgs e)
         {
-            ICollectionView playlistItemsView = CollectionViewSource.GetDefaultView(Photos);
             // Lets every item through again, rather than removing the filter.
-            playlistItemsView.Filter = p => true;
+            CollectionViewSource.GetDefaultView(Photos).Filter = p => true;
         }
 
         //Activate directory input
