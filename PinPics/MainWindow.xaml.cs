@@ -257,8 +257,8 @@ namespace PinPics
             if(e.AddedItems.Count > 0)
             {
                 // The Tag strings must match the ComboBoxItem tags in MainWindow.xaml.
-                var item = (string)((ComboBoxItem)e.AddedItems[0]).Tag;
-                switch(item)
+                var tag = (string)((ComboBoxItem)e.AddedItems[0]).Tag;
+                switch(tag)
                 {
                     case "GoogleMap":
                         this.MainMap.MapProvider = GMapProviders.GoogleMap;

@@ -79,9 +79,9 @@ namespace UpdateManager
                 Working = false;
             }
 
-            private Update ParseUpdate(string p)
+            private Update ParseUpdate(string fileText)
             {
-                var parts = p.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+                var parts = fileText.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
 
                 // The first line must match the program name exactly, so a file for another
                 // program is rejected.
